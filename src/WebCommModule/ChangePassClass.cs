@@ -1,0 +1,93 @@
+using System;
+using System.Collections;
+using UnityEngine;
+using UnityEngine.Events;
+
+using UnityJsonInterface;
+
+
+namespace WebCommu
+{
+	public class ChangePassClass
+	{
+		[Serializable]
+		public class InClass
+		{
+			public string Phone;
+			public string Pass;
+			public string NewPass;
+			public int endflag;
+
+			public InClass(string phone, string pass , string newpass )
+			{
+				this.Phone = phone;
+				this.Pass  = pass;
+				this.NewPass = newpass;
+				this.endflag = 1;
+			}
+		}
+		[Serializable]
+		public class OutClass
+		{
+			public ResultClass Result = new WebCommu.ResultClass();
+
+			internal void Create(int result)
+			{
+				switch (result)
+				{
+				case WebCommu.ResultClass.Result_InDataDecodeError:
+					Result.Create(result,"InData Decode Error");
+					break;
+				case WebCommu.ResultClass.Result_UserNotExist:
+					Result.Create(result,"User not existed");
+					break;
+				case WebCommu.ResultClass.Result_WrongPass:
+					Result.Create(result,"Pass Incorrect");
+					break;
+				default:
+					Result.Create(result,null);
+					break;
+				}
+			}
+			public int GetResult()
+			{
+				return Result.GetResult();
+			}
+		}
+
+		public static IEnumerator ChangeUserPass(string phone,string pass,string newpass, UnityAction<int,string> callbackAction,WebCallClass helper,JsonInterface json)
+		{
+			// Create json
+			int   nAction = (int)WebCommu.WebActionCode.ChangePassword ;
+			InClass linClass = new InClass(phone,pass,newpass);
+			string jStr;
+			jStr = json.SerializeObject(linClass);
+
+			// Create Query String
+			string query;
+			query = helper.CreateQueryString(nAction,jStr);
+			UnityEngine.WWW www = new WWW(query);
+			// wait for reply
+			yield return www;
+			if (!string.IsNullOrEmpty(www.error))
+			{
+				callbackAction(WebCommu.ResultClass.Result_CONNECTION_ERROR,www.error);
+			}
+			else
+			{
+				OutClass  loutClass = new OutClass();
+				if (helper.DecodeReturnPack(ref loutClass,www.text,json))
+				{
+					callbackAction(loutClass.GetResult(),loutClass.Result.RStr);
+				}
+				else
+				{
+					callbackAction(WebCommu.ResultClass.Result_CONNECTION_ERROR,"Return Value Invalid");
+				}
+			}
+			// clear connection
+			www.Dispose();
+
+		}
+	}
+}

@@ -1,0 +1,103 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.Events;
+
+using UnityJsonInterface;
+
+
+
+namespace WebCommu
+{
+	public class GetProductInfoClass
+	{
+		[Serializable]
+		public class InClass
+		{
+			public int MProd;
+			public int    endflag;
+
+			public InClass(int  mainproduct)
+			{
+				this.MProd = mainproduct;
+				this.endflag = 1;
+			}
+		}
+
+		[Serializable]
+		public class OutClass
+		{
+			public List<WebProductInfo> ProdInfos;
+			public ResultClass Result;
+
+			public OutClass()
+			{
+				Result = new ResultClass();
+				ProdInfos = new List<WebProductInfo>();
+			}
+
+			internal void Create(int result)
+			{
+				switch(result)
+				{
+					// indata decode error
+				case ResultClass.Result_InDataDecodeError:
+					{
+						Result.Create(result,"InData Decode Error");
+					}
+					break;
+				default:
+					{
+						Result.Create(result,null);
+					}
+					break;
+				}
+			}
+			public int GetResult()
+			{
+				return Result.GetResult();
+			}
+
+			
+		}
+
+
+		public static IEnumerator GetProductInfos(UnityAction<int,string,List<WebProductInfo> > callbackAction, WebCallClass helper,JsonInterface json)
+		{
+			int   nAction = (int)WebCommu.WebActionCode.GetProductInfo;
+
+			InClass lInClass = new InClass(0);
+
+			string jStr;
+			jStr = json.SerializeObject(lInClass);
+
+			// Create Query String
+			string query;
+			query = helper.CreateQueryString(nAction,jStr);
+			UnityEngine.WWW www = new WWW(query);
+			// wait for reply
+			yield return www;
+			if (!string.IsNullOrEmpty(www.error))
+			{
+				callbackAction(WebCommu.ResultClass.Result_CONNECTION_ERROR,www.error,null);
+			}
+			else
+			{           
+				OutClass  loutClass = new OutClass();
+				if (helper.DecodeReturnPack(ref loutClass,www.text,json))
+				{
+					callbackAction(loutClass.GetResult(),loutClass.Result.RStr,loutClass.ProdInfos);
+				}
+				else
+				{
+					callbackAction(WebCommu.ResultClass.Result_CONNECTION_ERROR,"Return Value Invalid",null);
+				}
+			}
+
+			// clear connection
+			www.Dispose();
+
+		}
+	}
+}

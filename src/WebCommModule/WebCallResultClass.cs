@@ -1,0 +1,44 @@
+using UnityEngine;
+using UnityEngine.Events;
+
+
+namespace WebCommu
+{
+	public class WebCallResultClass
+	{
+		public int 	m_Result;
+		private bool  m_bCancle;
+
+		public UnityEngine.WWW  m_WWW;  
+
+		public WebCallResultClass()
+		{
+			m_Result = WebCommu.ResultClass.Result_SUCCESS;
+			m_WWW    = null;
+			m_bCancle = false;
+		}
+
+		public void Cancel()
+		{
+			if (m_WWW != null)
+			{
+				m_WWW.Dispose();
+				m_WWW = null;
+				m_bCancle = true;
+			}
+		}
+
+		public void Reset()
+		{
+			m_WWW = null;
+			m_bCancle = false;
+			m_Result = WebCommu.ResultClass.Result_SUCCESS;
+		}
+
+		// 取消
+		internal bool IsCancelled ()
+		{
+			return m_bCancle;
+		}
+	}
+}
