@@ -1,0 +1,12 @@
+using System;
+
+
+namespace WebCommu
+{
+	[Serializable]
+	public class WebFileInfo
+	{
+		public string FileID;
+		public string URL;
+	}
+}

@@ -1,0 +1,12 @@
+using System;
+
+
+namespace WebCommu
+{
+	[Serializable]
+	public class WebProductInfo
+	{
+		public int PID;
+		public string Name;
+	}
+}

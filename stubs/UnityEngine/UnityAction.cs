@@ -1,0 +1,7 @@
+// Stand-in for Unity's engine delegates UnityEngine.Events.UnityAction.
+namespace UnityEngine.Events
+{
+	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+
+	public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
+}
