@@ -67,8 +67,15 @@ namespace BackendServer
 				lReturn.Time = DateTime.UtcNow.Ticks;
 				lReturn.Data = m_Serializator.Serialization(new CryptClass().EncryptString(m_Json.SerializeObject(lOut), lReturn.Time));
 
-				lContext.Response.OutputStream.Write(Encoding.UTF8.GetBytes(m_Json.SerializeObject(lReturn)));
-				lContext.Response.Close();
+				// a client that hung up (a cancelled request) must not stop the server
+				try
+				{
+					lContext.Response.OutputStream.Write(Encoding.UTF8.GetBytes(m_Json.SerializeObject(lReturn)));
+					lContext.Response.Close();
+				}
+				catch (HttpListenerException)
+				{
+				}
 			}
 		}
 
