@@ -1,4 +1,4 @@
-// The start: does the engine's part, running one job's coroutine against the back end that WEBCOMM_URL names.
+// The start: does the engine's part, running one job's coroutine against the back end that WEBCOMM_URL names, sharing the secret WEBCOMM_KEY with it.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -12,7 +12,7 @@ namespace Example
 {
 	public static class Program
 	{
-		private const string m_Usage = @"usage: WEBCOMM_URL=http://127.0.0.1:8080/app_http_service.jspx? Example COMMAND
+		private const string m_Usage = @"usage: WEBCOMM_URL=http://127.0.0.1:8080/app_http_service.jspx? WEBCOMM_KEY=SECRET Example COMMAND
   signup PHONE PASS NICKNAME
   signin PHONE PASS
   changepass PHONE PASS NEWPASS
@@ -108,7 +108,7 @@ namespace Example
 				break;
 			}
 
-			if (lJob == null || string.IsNullOrEmpty(lUrl))
+			if (lJob == null || string.IsNullOrEmpty(lUrl) || string.IsNullOrEmpty(Environment.GetEnvironmentVariable("WEBCOMM_KEY")))
 			{
 				Console.WriteLine(m_Usage);
 				return 1;

@@ -7,7 +7,7 @@ namespace WebCommu
 {
 	public class CryptClass
 	{
-		// AES, key and IV derived from the request's Time ticks
+		// AES, key and IV derived from the secret shared with the back end (the WEBCOMM_KEY setting) and the request's Time ticks
 		public byte[] EncryptString(string text, long key)
 		{
 			using (Aes lAes = CreateAes(key))
@@ -27,7 +27,10 @@ namespace WebCommu
 
 		private Aes CreateAes(long key)
 		{
-			byte[] lHash = SHA384.HashData(BitConverter.GetBytes(key));
+			string lSecret = Environment.GetEnvironmentVariable("WEBCOMM_KEY");
+			if (string.IsNullOrEmpty(lSecret))
+				throw new InvalidOperationException("WEBCOMM_KEY is not set");
+			byte[] lHash = HMACSHA384.HashData(Encoding.UTF8.GetBytes(lSecret), BitConverter.GetBytes(key));
 			Aes lAes = Aes.Create();
 			lAes.Key = lHash[..32];
 			lAes.IV = lHash[32..];

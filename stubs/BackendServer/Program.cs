@@ -9,9 +9,9 @@ namespace BackendServer
 	{
 		public static int Main(string[] args)
 		{
-			if (args.Length < 1)
+			if (args.Length < 1 || string.IsNullOrEmpty(Environment.GetEnvironmentVariable("WEBCOMM_KEY")))
 			{
-				Console.WriteLine("usage: BackendServer http://127.0.0.1:8080/");
+				Console.WriteLine("usage: WEBCOMM_KEY=SECRET BackendServer http://127.0.0.1:8080/");
 				return 1;
 			}
 			new BackendServerClass(args[0]).Start();

@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Net;
@@ -10,14 +11,16 @@ using Xunit;
 
 namespace WebCommModule.Tests
 {
-	// the back-end stand-in, started once in-process on a free loopback port
+	// the back-end stand-in, started once in-process on a free loopback port, sharing the tests' secret
 	public class BackendFixture
 	{
+		public const string m_Secret = "test secret";
 		public BackendServerClass m_Server;
 		public string m_BaseUrl;
 
 		public BackendFixture()
 		{
+			Environment.SetEnvironmentVariable("WEBCOMM_KEY", m_Secret);
 			string lPrefix = "http://127.0.0.1:" + FreePort() + "/";
 			m_Server = new BackendServerClass(lPrefix);
 			m_Server.Start();
@@ -208,6 +211,21 @@ namespace WebCommModule.Tests
 			Signup("1011", "pw");
 			Assert.Equal(ResultClass.Result_SignupAlreadyExist, m_Code);
 			Assert.Equal("User Already existed", m_Str);
+		}
+
+		// the Time travels with the pack; without the shared secret it reads nothing
+		[Fact]
+		public void PackUnderAnotherSecretIsRefused()
+		{
+			ResultClass lIn = new ResultClass();
+			lIn.Create(ResultClass.Result_SUCCESS, null);
+			string lPack = "{\"Action\":1,\"Time\":5,\"Data\":\"" + new ByteSerializator().Serialization(new CryptClass().EncryptString(m_Json.SerializeObject(lIn), 5)) + "\"}";
+			ResultClass lOut = null;
+			Assert.True(m_Helper.DecodeReturnPack(ref lOut, lPack, m_Json));
+			Environment.SetEnvironmentVariable("WEBCOMM_KEY", "another secret");
+			bool lRead = m_Helper.DecodeReturnPack(ref lOut, lPack, m_Json);
+			Environment.SetEnvironmentVariable("WEBCOMM_KEY", BackendFixture.m_Secret);
+			Assert.False(lRead);
 		}
 
 		[Fact]
