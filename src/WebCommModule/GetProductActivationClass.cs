@@ -64,8 +64,6 @@ namespace WebCommu
 
 		public static IEnumerator GetActivateInfos(string devID,UnityAction<int,string,List<ProductActivateInfo>> callbackAction, WebCallClass helper,JsonInterface json)
 		{
-			string DID = string.Copy(devID);
-
 			int   nAction = (int)WebCommu.WebActionCode.GetActivateInfo ;
 
 			InClass lInClass = new InClass(devID);
@@ -88,7 +86,7 @@ namespace WebCommu
 				OutClass  loutClass = new OutClass();
 				if (helper.DecodeReturnPack(ref loutClass,www.text,json))
 				{
-					callbackAction(loutClass.GetResult(),DID,loutClass.ActInfos);
+					callbackAction(loutClass.GetResult(),devID,loutClass.ActInfos);
 				}
 				else
 				{
