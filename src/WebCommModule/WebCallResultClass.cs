@@ -7,7 +7,7 @@ namespace WebCommu
 	public class WebCallResultClass
 	{
 		public int 	m_Result;
-		private bool  m_bCancle;
+		private bool  m_bCancelled;
 
 		public UnityEngine.WWW  m_WWW;  
 
@@ -15,7 +15,7 @@ namespace WebCommu
 		{
 			m_Result = WebCommu.ResultClass.Result_SUCCESS;
 			m_WWW    = null;
-			m_bCancle = false;
+			m_bCancelled = false;
 		}
 
 		public void Cancel()
@@ -24,21 +24,21 @@ namespace WebCommu
 			{
 				m_WWW.Dispose();
 				m_WWW = null;
-				m_bCancle = true;
+				m_bCancelled = true;
 			}
 		}
 
 		public void Reset()
 		{
 			m_WWW = null;
-			m_bCancle = false;
+			m_bCancelled = false;
 			m_Result = WebCommu.ResultClass.Result_SUCCESS;
 		}
 
 		// 取消
 		internal bool IsCancelled ()
 		{
-			return m_bCancle;
+			return m_bCancelled;
 		}
 	}
 }
